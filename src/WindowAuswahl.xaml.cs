@@ -26,10 +26,8 @@ using Fragenlernsoftware.Statistic.Windows;
 using Fragenlernsoftware.Theorie.Controls;
 
 using Fragenlernsoftware.Common.Auswertung;
-using Fragenlernsoftware.Common.Design;
 using Fragenlernsoftware.Common.Fragen;
 
-using FlCommon.Controls;
 using FlCommon.Generics;
 
 using Application = System.Windows.Application;
@@ -382,8 +380,7 @@ namespace Fragenlernsoftware.Windows
 
         /// <summary>
         /// Export has no exception handling of its own. If the dialog asks for the questions that
-        /// were not exported, they are selected and tab 0 is chosen. Tab 0 is whichever tab
-        /// currently sits first, and WindowAuswahl_OnLoaded may have moved tiExtras there.
+        /// were not exported, they are selected and the Fragenauswahl tab is chosen.
         /// </summary>
         private void btnAudioExport_Click(object sender, RoutedEventArgs e)
         {
@@ -394,7 +391,7 @@ namespace Fragenlernsoftware.Windows
             if (exportDialog != null && exportDialog.SelectNotExportedRequested)
             {
                 auswahlControl.SetFragenSelectionByNumbers(exportDialog.NotExportedAufgabenNummern);
-                tcTabs.SelectedIndex = 0;
+                tcTabs.SelectedItem = tiFragen;
             }
         }
 
