@@ -29,7 +29,7 @@ namespace Fragenlernsoftware.Tests
             AuswertungsstandManager.Instance.Add(stand);
             Assert.Same(stand, AuswertungsstandManager.Instance.AuswertungsStaende.Last());
 
-            Assert.Equal(new[] { 6, 8 }, AuswahlTests.Nummern(FragenkatalogGeneratorWiederholung.CreateFragenKatalog(stand, eKenntnisstandAuswahl.NichtGewusst, eFragenControlMode.Abfragen)));
+            Assert.Equal(new[] { 6, 8 }, AuswahlTests.Nummern(FragenkatalogGeneratorWiederholung.CreateFragenKatalog(katalog.GetAuswertungsstand(), eKenntnisstandAuswahl.NichtGewusst, eFragenControlMode.Abfragen)));
             Assert.Equal(new[] { 5, 7 }, AuswahlTests.Nummern(FragenkatalogGeneratorWiederholung.CreateFragenKatalog(stand, eKenntnisstandAuswahl.Gewusst, eFragenControlMode.Lernen)));
             FragenKatalog alle = FragenkatalogGeneratorWiederholung.CreateFragenKatalog(stand, eKenntnisstandAuswahl.Alle, eFragenControlMode.Lernen);
             Assert.Equal(new[] { 5, 6, 7, 8 }, AuswahlTests.Nummern(alle));
@@ -48,6 +48,7 @@ namespace Fragenlernsoftware.Tests
             Assert.Equal(4, data.GetDaten(key, 1));
             data.SaveDaten(key + "_vok", false);
             Assert.False(data.GetDaten(key + "_vok", true));
+            Assert.True(data.GetDaten(key, true));
         }
 
         [Fact]
@@ -55,7 +56,7 @@ namespace Fragenlernsoftware.Tests
         {
             Gruppenverwaltung.Instance.GruppeNr = 2;
             Assert.Equal("Aufbaukurs", Gruppenverwaltung.Instance.ZielScheinDescription);
-            Gruppenverwaltung.Instance.GruppeNr = 1;
+            Gruppenverwaltung.Instance.GruppeNr = 99;
             Assert.Equal("Grundkurs", Gruppenverwaltung.Instance.ZielScheinDescription);
         }
     }

@@ -50,14 +50,3 @@ namespace Fragenlernsoftware.Database.Gruppen
         }
     }
 }
-
-namespace Fragenlernsoftware.Database.Database
-{
-    public static class BildInfoLoader
-    {
-        /// <summary>
-        /// Set at start from the KartenVollzugriff licence right.
-        /// </summary>
-        public static bool HasLicenseKartenRight { get; set; }
-    }
-}
