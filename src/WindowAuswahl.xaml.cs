@@ -601,7 +601,14 @@ namespace Fragenlernsoftware.Windows
 				}
 				finally
 				{
-					_calcIsWorking = false;
+					// Same rule as after the calculation: a newer definition keeps the flag set.
+					lock (_calcFragendefLock)
+					{
+						if (_calcFragenDefList.Count == 0)
+						{
+							_calcIsWorking = false;
+						}
+					}
 				}
 			}
 		}
