@@ -69,7 +69,7 @@ namespace Fragenlernsoftware.Windows
             LoadUserSettings();
             // Pushes the loaded settings into the exporter and saves them back at once, so the
             // exporter never runs with its own defaults.
-            WriteUserImputDataToExporter();
+            WriteUserInputDataToExporter();
         }
 
         #endregion ctor
@@ -82,13 +82,13 @@ namespace Fragenlernsoftware.Windows
 
             // Vocabulary mode and question mode keep separate settings, for example
             // "SETTING_Mp3ExportPauseAfterQ_vok". This suffix must match the one used when saving
-            // in WriteUserImputDataToExporter.
+            // in WriteUserInputDataToExporter.
             var propKey = Exporter.IsVokabelModus ? "_vok" : Empty;
 
             // The defaults are used when the user has no stored value: a 1 s pause after the
             // question and 3 s after the answer.
-            slider1.Value = data.GetDaten("SETTING_Mp3ExportPauseAfterQ" + propKey, 1);
-            slider2.Value = data.GetDaten("SETTING_Mp3ExportPauseAfterA" + propKey, 3);
+            sliderPauseAfterQ.Value = data.GetDaten("SETTING_Mp3ExportPauseAfterQ" + propKey, 1);
+            sliderPauseAfterA.Value = data.GetDaten("SETTING_Mp3ExportPauseAfterA" + propKey, 3);
             cbPlayNumber.IsChecked = data.GetDaten("SETTING_Mp3ExportPlayQuestionNumber" + propKey, true);
             cbPlayStartAnswer.IsChecked = data.GetDaten("SETTING_Mp3ExportPauseStartAnswer" + propKey, true);
         }
@@ -235,7 +235,7 @@ namespace Fragenlernsoftware.Windows
 
                             // Saves the current options and pushes them into the exporter before
                             // the run starts.
-                            WriteUserImputDataToExporter();
+                            WriteUserInputDataToExporter();
 
                             string exportPath = Path.Combine(folderDlg.SelectedPath, GetExportDirName());
 
@@ -332,7 +332,7 @@ namespace Fragenlernsoftware.Windows
         {
             if (AudioObject.IsPlayingPossible)
             {
-                WriteUserImputDataToExporter();
+                WriteUserInputDataToExporter();
 
                 // The same button starts the preview or stops it. The timer notices the stop and
                 // restores the button text.
@@ -371,7 +371,7 @@ namespace Fragenlernsoftware.Windows
 
         #region User Input Events
 
-        private void slider1_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        private void sliderPauseAfterQ_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             // Setting slider values in the XAML or in LoadUserSettings fires ValueChanged. At the
             // XAML stage the DataContext is still null and the Exporter is not yet assigned, so
@@ -386,7 +386,7 @@ namespace Fragenlernsoftware.Windows
 
                 // The cast truncates the value, so a slider value of 2.7 becomes 2 seconds. The
                 // exporter only ever gets whole seconds.
-                int value = (int)slider1.Value;
+                int value = (int)sliderPauseAfterQ.Value;
 
                 if (value == 0)
                     tmpTextProp = "Pause nach der " + questionArtName + ": Keine!";
@@ -399,22 +399,22 @@ namespace Fragenlernsoftware.Windows
             }
         }
 
-        private void slider2_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
+        private void sliderPauseAfterA_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             if (DataContext != null)
             {
-                string asnwerArtName = Exporter.IsVokabelModus
+                string answerArtName = Exporter.IsVokabelModus
                                            ? "Übersetzung"
                                            : "Antwort";
 
                 string tmpTextProp = "Pause nach einer Antwort: {0} Sekunden"
-                    .Replace("Antwort", asnwerArtName);
+                    .Replace("Antwort", answerArtName);
 
-                int value = (int)slider2.Value;
+                int value = (int)sliderPauseAfterA.Value;
 
                 if (value == 0)
                     tmpTextProp = "Pause nach einer Antwort: Keine!"
-                        .Replace("Antwort", asnwerArtName);
+                        .Replace("Antwort", answerArtName);
 
                 else if (value == 1)
                     tmpTextProp = tmpTextProp.Substring(0, tmpTextProp.Length - 1);
@@ -424,7 +424,7 @@ namespace Fragenlernsoftware.Windows
             }
         }
 
-        private void WriteUserImputDataToExporter()
+        private void WriteUserInputDataToExporter()
         {
             Exporter.PlayQNumber = cbPlayNumber.IsChecked.Value;
             Exporter.PlayStartAnswer = cbPlayStartAnswer.IsChecked.Value;
@@ -432,8 +432,8 @@ namespace Fragenlernsoftware.Windows
             // never the args. Calling them here makes sure PauseAfterQ and PauseAfterA hold the
             // current slider values before they are saved below, even when no ValueChanged event
             // has fired since LoadUserSettings.
-            slider1_ValueChanged(this, null);
-            slider2_ValueChanged(this, null);
+            sliderPauseAfterQ_ValueChanged(this, null);
+            sliderPauseAfterA_ValueChanged(this, null);
 
             // save user settings
             Benutzerdaten data = Benutzerverwaltung.Instance.Benutzerdaten;
