@@ -119,7 +119,7 @@ namespace Fragenlernsoftware.Windows
                 {
                     // Every selected item failing is reported as a total failure. Only a partial
                     // failure records the numbers behind the "edit not exported" link.
-                    if (state.ErrorList.Count != (Exporter.Katalog.AnzahlFragen))
+                    if (state.ErrorList.Count != Exporter.Katalog.AnzahlFragen)
                     {
                         WriteLog("Folgenden Aufgaben konnten nicht exportiert werden:");
 
@@ -130,7 +130,7 @@ namespace Fragenlernsoftware.Windows
                             // comma and space, giving "3, 7, 12".
                             tmpstr += s.Frage.Nummer + ", ";
                         }
-                        NotExportedAufgabenNummern = tmpstr.TrimEnd(new[] { (char)' ', (char)',' });
+                        NotExportedAufgabenNummern = tmpstr.TrimEnd(new[] { ' ', ',' });
 
                         WriteLog(NotExportedAufgabenNummern);
                         WriteLog("Bitte berücksichtigen Sie ggf. die fehlenden Aufgaben.");
@@ -174,7 +174,7 @@ namespace Fragenlernsoftware.Windows
 
         private void WriteLog(string message)
         {
-            tbLogs.AppendText(Empty + message + Environment.NewLine);
+            tbLogs.AppendText(message + Environment.NewLine);
             tbLogs.ScrollToEnd();
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Windows;
@@ -49,7 +50,7 @@ namespace Fragenlernsoftware.Windows
 
 		private readonly BackgroundWorker workerCreateFragenkatalog;
 		private FragenKatalog _calcResultFragenKatalog;
-		private readonly System.Collections.Generic.List<FragenLernsoftware.Auswahldefinition.Fragendefinition> _calcFragenDefList = new System.Collections.Generic.List<FragenLernsoftware.Auswahldefinition.Fragendefinition>();
+		private readonly List<Fragendefinition> _calcFragenDefList = new List<Fragendefinition>();
 		private readonly object _calcFragendefLock = new object();
 		private bool _calcIsWorking = true;
 		private readonly System.Threading.AutoResetEvent _calcEvent = new System.Threading.AutoResetEvent(false);
@@ -317,7 +318,7 @@ namespace Fragenlernsoftware.Windows
 		/// Hole gewählten Fragenkatalog
 		/// </summary>
 		/// <returns></returns>
-		private FragenKatalog GetFragenkatalog(string title, Common.Fragen.eFragenControlMode startingMode)
+		private FragenKatalog GetFragenkatalog(string title, eFragenControlMode startingMode)
 		{
 			// Each tab builds its catalogue from its own control. The Extras and Statistik tabs
 			// give null, so callers must only run when a catalogue-producing tab is selected.
@@ -668,7 +669,7 @@ namespace Fragenlernsoftware.Windows
 			var tabPruefungButtonEnabled = false;
 			
 			var selectedItem = tcTabs.SelectedItem as TabItem;
-			if ((selectedItem == tiFragen))
+			if (selectedItem == tiFragen)
 			{
 				tabAbfragenLernenVisible = true;
 				tabAbfragenLernenButtonEnabled = ((_calcResultFragenKatalog != null) && (_calcResultFragenKatalog.AnzahlFragen > 0));
